@@ -81,6 +81,7 @@ namespace prirenix.Utilities
                             loggingRule.Targets.Remove(this._unformattedTarget);
                         }
                     }
+                    LogManager.ReconfigExistingLoggers();
                     // Reset even when the inner check failed, which leaves the flag false either
                     // way.
                     this.LoggerActivated = false;

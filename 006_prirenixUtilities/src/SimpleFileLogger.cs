@@ -215,6 +215,7 @@ namespace prirenix.Utilities
                             loggingRule.Targets.Remove(this._formattedTarget);
                         }
                     }
+                    LogManager.ReconfigExistingLoggers();
                     this.LoggerActivated = false;
                 }
             }

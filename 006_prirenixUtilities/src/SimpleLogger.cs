@@ -113,14 +113,14 @@ namespace prirenix.Utilities
                 // A message of only newlines becomes one blank line.
                 if (message.Length <= 0)
                 {
-                    lineSet.Add(Environment.NewLine);
+                    lineSet.Add(String.Empty);
                 }
                 else
                 {
                     string[] tmpLines = message.Split(new String[] { Environment.NewLine }, StringSplitOptions.None);
                     foreach (string line in tmpLines)
                     {
-                        lineSet.Add(String.Format("{0}{1}", line, Environment.NewLine));
+                        lineSet.Add(line);
                     }
                 }
             }

@@ -1,0 +1,13 @@
+namespace prirenix.Utilities
+{
+    /// <summary>
+    /// A log target that writes to a file, with the settings the option groups hand it.
+    /// </summary>
+    public interface IFileLogger : ISimpleLogTarget
+    {
+        string TopLevelLogFolderName { get; set; }
+        bool RotateLog { get; set; }
+        bool DeleteOldLogs { get; set; }
+        uint RotateLogDays { get; set; }
+    }
+}

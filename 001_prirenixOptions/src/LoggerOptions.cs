@@ -189,14 +189,14 @@ namespace prirenix.Options
         {
             if (SaveLog)
             {
-                IFileLogger logInstance = new FileLogger();
+                IFileLogger logInstance = new SimpleFileLogger();
                 if (!string.IsNullOrEmpty(Program.AppAuthor))
                     logInstance.TopLevelLogFolderName = Program.AppAuthor;
                 logInstance.RotateLog = RotateLog;
                 logInstance.DeleteOldLogs = DeleteOldLogs;
                 logInstance.RotateLogDays = RotateLogDays;
 
-                Logger.Instance.RegisterObserver(logInstance);
+                logInstance.ActivateLogger();
 
                 LogFileInstance = logInstance;
             }

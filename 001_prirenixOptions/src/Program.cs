@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using prirenix.Utilities;
+using Logger = prirenix.Utilities.SimpleLogger;
 
 namespace prirenix.Options
 {

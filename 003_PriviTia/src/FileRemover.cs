@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using prirenix.Utilities;
+using Logger = prirenix.Utilities.SimpleLogger;
 using System.IO;
 using System.Threading;
 using MediaCenter;

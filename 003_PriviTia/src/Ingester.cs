@@ -4,6 +4,7 @@ using System.Linq;
 using PriviTia.COM;
 using MediaCenter;
 using prirenix.Utilities;
+using Logger = prirenix.Utilities.SimpleLogger;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
@@ -163,14 +164,14 @@ namespace PriviTia
             set
             {
                 SetProperty(ref _newString, value);
-                // Only DirectReference uses a new file or playlist. In every other mode,
+                // Only Standard uses a new file or playlist. In every other mode,
                 // NewFilename on the first item is cleared.
-                if (this.SourceType == SourceTypes.Playlist && this.Mode == IngestFile.IngestModes.DirectReference)
+                if (this.SourceType == SourceTypes.Playlist && this.Mode == IngestFile.IngestModes.Standard)
                 {
                     this.newIMJPlaylist = PriviTia.COM.MCCore.GetPlaylist(value);
                     this.FillSourceList();
                 }
-                else if (this.SourceType == SourceTypes.Single && (this.Mode == IngestFile.IngestModes.DirectReference))
+                else if (this.SourceType == SourceTypes.Single && (this.Mode == IngestFile.IngestModes.Standard))
                 {
                     this.newIMJPlaylist = null;
                     Sources[0].NewFilename = value;
@@ -282,7 +283,7 @@ namespace PriviTia
 
         /// <summary>
         /// Returns false and leaves Sources as it was unless the source is a non-empty playlist
-        /// and, for DirectReference, a non-empty new playlist exists. DirectReference pairs files
+        /// and, for Standard, a non-empty new playlist exists. Standard pairs files
         /// by index, so the counts must match: source 10 with new 9 throws.
         /// </summary>
         private bool FillSourceList()
@@ -292,7 +293,7 @@ namespace PriviTia
                 int sourceCount = this.sourceIMJPlaylist.GetFiles().GetNumberFiles();
                 if (sourceCount <= 0) { return false; }
 
-                if (this.Mode == IngestFile.IngestModes.DirectReference) 
+                if (this.Mode == IngestFile.IngestModes.Standard) 
                 {
                     if (this.newIMJPlaylist == null) { return false; }
                     int newCount = this.newIMJPlaylist.GetFiles().GetNumberFiles();
@@ -309,14 +310,14 @@ namespace PriviTia
                 {
                     SourceItem s = new SourceItem();
                     s.SourceFilename = this.sourceIMJPlaylist.GetFiles().GetFile(i).Filename;
-                    if (this.Mode == IngestFile.IngestModes.DirectReference) 
+                    if (this.Mode == IngestFile.IngestModes.Standard) 
                     {
                         s.NewFilename = this.newIMJPlaylist.GetFiles().GetFile(i).Filename;
                     }
                     Sources.Add(s);
 
                     Logger.Instance.AddLogMessage("Source Added: " + s.SourceFilename);
-                    if (this.Mode == IngestFile.IngestModes.DirectReference)
+                    if (this.Mode == IngestFile.IngestModes.Standard)
                     {
                         Logger.Instance.AddLogMessage("  New Filename: " + s.NewFilename);
                     }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using prirenix.Utilities;
+using Logger = prirenix.Utilities.SimpleLogger;
 using MediaCenter;
 
 namespace PriviTia.COM

@@ -9,6 +9,7 @@ using System.Timers;
 using MediaCenter;
 using prirenix.Utilities;
 using Thread = System.Threading.Thread;
+using Logger = prirenix.Utilities.SimpleLogger;
 
 namespace PriviTia.COM
 {
@@ -797,7 +798,7 @@ namespace PriviTia.COM
                 connectionTimeOutTimer.Interval = (double)ConnectionTimeout;
                 connectionTimeOutTimer.Enabled = true;
 
-                mc = (MCAutomation)Marshal.GetActiveObject("MediaJukebox Application");
+                mc = (MCAutomation)ComObjects.GetActiveObject("MediaJukebox Application");
                 // Interface version 2 or higher is required. Anything older is rejected even
                 // though a connection was made.
                 if (mc.IVersion >= 2) { 
@@ -831,7 +832,7 @@ namespace PriviTia.COM
                         // Creating the object from the ProgID starts a new player process. That is
                         // why QuitMCWhenDone is set on success, so QuitMC without force will close
                         // this instance later.
-                        mc = (MCAutomation)Activator.CreateInstance(Type.GetTypeFromProgID("MediaJukebox Application"));
+                        mc = (MCAutomation)ComObjects.CreateInstance("MediaJukebox Application");
                         if (mc.IVersion >= 2) {
                             // Did it appear we were able to talk to it, but really there isn't an MC instance spun up.
                             // Take some query on mc to see if it was successful.

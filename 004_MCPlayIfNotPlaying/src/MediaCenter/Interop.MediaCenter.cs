@@ -8,9 +8,8 @@ namespace MediaCenter
 {
     [ComImport]
     [Guid("BF9EA151-B5FE-4A06-A6B3-3687D6609037")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IMJAutomation
+    public partial interface IMJAutomation
     {
         /// <summary>
         /// PreserveSig means COM failure HRESULTs are not turned into exceptions; a failed call may
@@ -24,9 +23,8 @@ namespace MediaCenter
 
     [ComImport]
     [Guid("2C03E49C-E18C-4F44-8D70-8B656AD43215")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IMJZonesAutomation
+    public partial interface IMJZonesAutomation
     {
         /// <summary>
         /// Zone indices passed to GetZone are expected to fall in the range 0 to this count minus
@@ -44,9 +42,8 @@ namespace MediaCenter
 
     [ComImport]
     [Guid("210DE2C7-269B-440E-85A6-184B8626831F")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IMJZoneAutomation
+    public partial interface IMJZoneAutomation
     {
         [DispId(2)]
         [MethodImpl(MethodImplOptions.PreserveSig)]
@@ -56,9 +53,8 @@ namespace MediaCenter
 
     [ComImport]
     [Guid("64057145-18D3-494A-AA34-303985B834D8")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IMJPlaybackAutomation
+    public partial interface IMJPlaybackAutomation
     {
         /// <summary>
         /// The same DispId serves as both getter and setter, the usual pattern for a COM dispatch
@@ -71,7 +67,6 @@ namespace MediaCenter
     /// The members have no explicit values, so they are numbered 0 to 3 in the order shown, and
     /// that order must match the player's values.
     /// </summary>
-    [TypeIdentifier("03457d73-676c-4bb0-a275-d12d30adb89a", "MediaCenter.MJPlaybackStates")]
     public enum MJPlaybackStates
     {
         PLAYSTATE_STOPPED,

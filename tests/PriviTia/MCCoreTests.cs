@@ -89,6 +89,7 @@ namespace prirenix.Tests.PriviTia
         [Fact]
         public void WindowCommandsAndLauncherReachThePlayer()
         {
+            MCCore.ConnectionTimeout = 5000;
             MCCore.BackupLibrary();
             Assert.True(File.Exists(_library.Path + ".bak"));
 

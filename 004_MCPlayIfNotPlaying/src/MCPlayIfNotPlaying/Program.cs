@@ -3,8 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Reflection;
-using NDesk.Options;
+using Mono.Options;
+using prirenix.Options;
 using prirenix.Utilities;
+using ConsoleLogger = prirenix.Utilities.SimpleConsoleLogger;
+using GlobalOptions = prirenix.Options.StockGlobalOptions;
+using Logger = prirenix.Utilities.SimpleLogger;
 
 namespace MCPlayIfNotPlaying
 {
@@ -130,13 +134,13 @@ namespace MCPlayIfNotPlaying
             // runs reuse the saved logger settings.
             if (!Properties.Settings.Default.FirstRunCompleted)
             { // First Run -- Actions to take on first run.
-                FileLoggerSettings settings = new FileLoggerSettings
+                LoggerOptions settings = new LoggerOptions
                 {
                     RotateLog = true,
                     DeleteOldLogs = true
                 };
 
-                Program.Options.LoadLoggerSettings(true, settings);
+                Program.Options.LoadLoggerSettings(settings);
 
                 Properties.Settings.Default.FirstRunCompleted = true;
                 Properties.Settings.Default.Save();
@@ -155,7 +159,7 @@ namespace MCPlayIfNotPlaying
                 // The console logger is registered after the file logger is set up, so the banner
                 // below goes to both.
                 ConsoleLogger logger = new ConsoleLogger();
-                Logger.Instance.RegisterObserver(logger);
+                logger.ActivateLogger();
 
                 Logger.Instance.AddLogMessage();
                 Logger.Instance.AddLogMessage("----------------------------------------");

@@ -93,7 +93,7 @@ namespace MediaCenter
         internal static string FieldValue(XElement file, string field)
         {
             XElement element = file.Elements("Field").FirstOrDefault(f => (string)f.Attribute("name") == field);
-            return element == null ? string.Empty : element.Value;
+            return element == null ? null : element.Value;
         }
 
         internal static void SetField(XElement file, string field, string value)

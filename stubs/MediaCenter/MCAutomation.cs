@@ -135,7 +135,7 @@ namespace MediaCenter
 
         public string Filename
         {
-            get { return Get("Filename", false); }
+            get { return Get("Filename", false) ?? string.Empty; }
         }
 
         public string Comment
@@ -144,10 +144,13 @@ namespace MediaCenter
             set { Set("Comment", value); }
         }
 
+        /// <summary>
+        /// Null for a field that the file has never had, or a file not in the library.
+        /// </summary>
         public string Get(string field, bool formatted)
         {
             XElement file = Entry(LibraryFile.Load());
-            return file == null ? string.Empty : LibraryFile.FieldValue(file, field);
+            return file == null ? null : LibraryFile.FieldValue(file, field);
         }
 
         public void Set(string field, string value)

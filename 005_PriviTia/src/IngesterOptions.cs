@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using prirenix.Common.Options;
+using prirenix.Options;
 
 namespace PriviTia
 {

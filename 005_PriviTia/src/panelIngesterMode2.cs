@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using PriviTia.COM.MCAutomation;
+using PriviTia.COM;
 
 namespace PriviTia
 {
@@ -96,7 +96,7 @@ namespace PriviTia
                         return;
                     }
 
-                case IngestFile.IngestModes.ChgExtension:
+                case IngestFile.IngestModes.ChangeExtension:
                     {
                         if (!radioExtensionMode.Checked)
                         {
@@ -114,7 +114,7 @@ namespace PriviTia
                         return;
                     }
 
-                case IngestFile.IngestModes.MCFields:
+                case IngestFile.IngestModes.UsingMCFields:
                     {
                         if (!radioMCFieldMode.Checked)
                         {
@@ -154,9 +154,9 @@ namespace PriviTia
         /// </summary>
         private void radioExtensionMode_CheckedChanged(object sender, EventArgs e)
         {
-            if (radioExtensionMode.Checked && this.Ingester.Mode != IngestFile.IngestModes.ChgExtension)
+            if (radioExtensionMode.Checked && this.Ingester.Mode != IngestFile.IngestModes.ChangeExtension)
             {
-                this.Ingester.Mode = IngestFile.IngestModes.ChgExtension;
+                this.Ingester.Mode = IngestFile.IngestModes.ChangeExtension;
             }
         }
 
@@ -176,9 +176,9 @@ namespace PriviTia
         /// </summary>
         private void radioMCFieldMode_CheckedChanged(object sender, EventArgs e)
         {
-            if (radioMCFieldMode.Checked && this.Ingester.Mode != IngestFile.IngestModes.MCFields)
+            if (radioMCFieldMode.Checked && this.Ingester.Mode != IngestFile.IngestModes.UsingMCFields)
             {
-                this.Ingester.Mode = IngestFile.IngestModes.MCFields;
+                this.Ingester.Mode = IngestFile.IngestModes.UsingMCFields;
             }
         }
         #endregion

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using PriviTia.COM.MCAutomation;
+using PriviTia.COM;
 
 namespace PriviTia
 {
@@ -124,7 +124,7 @@ namespace PriviTia
                         return;
                     }
 
-                case IngestFile.IngestModes.ChgExtension:
+                case IngestFile.IngestModes.ChangeExtension:
                     {
                         DisableAllSubpanels();
                         changeExtOptionsPanel.Visible = true;
@@ -140,7 +140,7 @@ namespace PriviTia
                         return;
                     }
 
-                case IngestFile.IngestModes.MCFields:
+                case IngestFile.IngestModes.UsingMCFields:
                     {
                         DisableAllSubpanels();
                         usingMCFieldsOptionsPanel.Visible = true;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using prirenix.Common.Utilities;
+using prirenix.Utilities;
 
 namespace PriviTia.IngestingProcessors
 {

@@ -1,5 +1,4 @@
-using prirenix.Common.Logging;
-using prirenix.Common.Utilities;
+using prirenix.Utilities;
 using System;
 using System.ComponentModel;
 using System.IO;

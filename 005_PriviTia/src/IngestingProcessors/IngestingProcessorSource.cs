@@ -1,4 +1,4 @@
-using prirenix.Common.Utilities;
+using prirenix.Utilities;
 using System;
 using System.ComponentModel;
 using System.IO;

@@ -12,6 +12,7 @@ using System.Threading;
 using System.Windows.Forms;
 using VideoReDo;
 using prirenix.Utilities;
+using Logger = prirenix.Utilities.SimpleLogger;
 
 namespace VRDnet
 {
@@ -269,7 +270,7 @@ namespace VRDnet
                 if (InteractiveInstance)
                 {
                     VideoReDo.VideoReDo vrdClass =
-                        (VideoReDo.VideoReDo)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("890F1ED4-6E97-4FD7-98C6-1C2D0C4D6D25")));
+                        (VideoReDo.VideoReDo)ComObjects.CreateInstance(new Guid("890F1ED4-6E97-4FD7-98C6-1C2D0C4D6D25"));
                     vrd = vrdClass;
                     // The timer is stopped only on success. On an exception it is left to fire
                     // once.
@@ -279,7 +280,7 @@ namespace VRDnet
                 else
                 {
                     VideoReDo.VideoReDoSilent vrdClass =
-                        (VideoReDo.VideoReDoSilent)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("3B394836-F59F-41C8-9E1C-590D0FB5BD70")));
+                        (VideoReDo.VideoReDoSilent)ComObjects.CreateInstance(new Guid("3B394836-F59F-41C8-9E1C-590D0FB5BD70"));
 
                     //vrdInterface is a variant, and must be typecast.
                     dynamic inter = vrdClass.VRDInterface;

@@ -8,11 +8,10 @@ namespace VideoReDo
     /// <summary>
     /// Dispatch-only COM interface: calls resolve by the DispId on each member, so member order
     /// here does not matter but every DispId must match the application's type library.
-    /// TypeIdentifier lets this local copy stand in for the embedded interop type.
     /// </summary>
-    [Guid("46C3A876-C5A0-4B7C-83BD-7AFED33DB1F3"), TypeIdentifier]
+    [Guid("46C3A876-C5A0-4B7C-83BD-7AFED33DB1F3")]
     [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface IVideoReDo
+    public partial interface IVideoReDo
     {
         string VersionNumber { [DispId(3)] [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] [DispId(3)] set; }
         string OpenedFilename { [DispId(10)] [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] [DispId(10)] set; }

@@ -170,10 +170,10 @@ namespace MediaCenter
         {
             switch (command)
             {
-                case 20011: // MCC_BACKUP_LIBRARY
-                    Change(library => { });
+                case 20011: // MCC_BACKUP_LIBRARY: a library not yet written is written first
                     lock (_lock)
                     {
+                        Save(Load());
                         File.Copy(Path, Path + ".bak", true);
                     }
                     break;

@@ -1,5 +1,3 @@
-using System.IO;
-
 namespace prirenix.Utilities
 {
     /// <summary>
@@ -7,12 +5,5 @@ namespace prirenix.Utilities
     /// </summary>
     public interface IFileLoggerSettings
     {
-        string FileName { get; set; }
-        bool LogWithExe { get; set; }
-        string TopLevelLogFolderName { get; set; }
-        DirectoryInfo LogDirectory { get; set; }
-        bool RotateLog { get; set; }
-        bool DeleteOldLogs { get; set; }
-        uint DeleteLogDays { get; set; }
     }
 }

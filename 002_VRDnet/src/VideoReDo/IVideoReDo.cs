@@ -11,7 +11,7 @@ namespace VideoReDo
     /// </summary>
     [Guid("46C3A876-C5A0-4B7C-83BD-7AFED33DB1F3")]
     [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public partial interface IVideoReDo
+    public interface IVideoReDo
     {
         string VersionNumber { [DispId(3)] [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] [DispId(3)] set; }
         string OpenedFilename { [DispId(10)] [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] [DispId(10)] set; }

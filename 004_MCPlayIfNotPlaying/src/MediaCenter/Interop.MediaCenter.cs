@@ -24,7 +24,7 @@ namespace MediaCenter
     [ComImport]
     [Guid("2C03E49C-E18C-4F44-8D70-8B656AD43215")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public partial interface IMJZonesAutomation
+    public interface IMJZonesAutomation
     {
         /// <summary>
         /// Zone indices passed to GetZone are expected to fall in the range 0 to this count minus

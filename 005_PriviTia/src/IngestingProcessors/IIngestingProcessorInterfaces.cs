@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 
 namespace PriviTia.IngestingProcessors
@@ -13,7 +11,6 @@ namespace PriviTia.IngestingProcessors
         bool Completed { get; set; }
         FileInfo SourceFile { get; }
         FileInfo OutputFile { get; set; }
-        Dictionary<string, string> CompletionTags { get; set; }
     }
 
     /// <summary>
@@ -30,18 +27,6 @@ namespace PriviTia.IngestingProcessors
     /// </summary>
     public interface IIngestingProcessorProcessor
     {
-        bool ProcessorReady { get; }
-        bool Processing { get; }
-        IIngestingProcessorSource Source { get; set; }
-        bool SupportsCancellation { get; set; }
-
-        void RunProcessor();
-        void CancelProcessor();
-        string ReportProcessorSettings();
-
-        event ProgressChangedEventHandler ProgressChanged;
-        event EventHandler ProcessorProcessing;
-        event EventHandler<ProcessorCompletedEventArgs> ProcessorCompleted;
     }
 
     public class ProcessorCompletedEventArgs : EventArgs

@@ -26,7 +26,7 @@ namespace prirenix.Utilities
             {
                 return allowEmpty;
             }
-            string name = extension.StartsWith(".") ? extension.Substring(1) : extension;
+            string name = FilesystemUtilities.FileExtensionWithoutDot(extension);
             return name.Length > 0 && !name.Contains(".") && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
         }
 

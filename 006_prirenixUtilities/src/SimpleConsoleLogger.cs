@@ -45,7 +45,7 @@ namespace prirenix.Utilities
                         };
 
                         // define log target
-                        SimpleLogger.Instance.Configuration.AddTarget("unformattedFileTarget", this._unformattedTarget);
+                        SimpleLogger.Instance.Configuration.AddTarget("unformattedConsoleTarget", this._unformattedTarget);
 
                         // define new rule
                         var rule1 = new LoggingRule("*", minLevel, this._unformattedTarget);
@@ -74,7 +74,7 @@ namespace prirenix.Utilities
                     if (this.LoggerActivated) // another thread could already be done, don't allow them to rerun this
                     {
                         // remove all targets from all logger objects
-                        foreach (LoggingRule loggingRule in LogManager.Configuration.LoggingRules)
+                        foreach (LoggingRule loggingRule in SimpleLogger.Instance.Configuration.LoggingRules)
                         {
                             // Only detaches the target from rules; the rule and target stay
                             // registered in the configuration.

@@ -209,7 +209,7 @@ namespace prirenix.Utilities
                     if (this.LoggerActivated) // another thread could already be done, don't allow them to rerun this
                     {
                         // remove all targets from all logger objects
-                        foreach (LoggingRule loggingRule in LogManager.Configuration.LoggingRules)
+                        foreach (LoggingRule loggingRule in SimpleLogger.Instance.Configuration.LoggingRules)
                         {
                             loggingRule.Targets.Remove(this._unformattedTarget);
                             loggingRule.Targets.Remove(this._formattedTarget);

@@ -51,10 +51,10 @@ namespace prirenix.Utilities
                         // create log target
                         this._controlTarget = new FormControlTarget
                         {
-                            Name = this._control.Parent.Name + "." + this._control.Name,
+                            Name = this._control.FindForm().Name + "." + this._control.Name,
                             Append = true,
                             ControlName = this._control.Name,
-                            FormName = this._control.Parent.Name,
+                            FormName = this._control.FindForm().Name,
                             Layout = "${message}${newline}"
                         };
 
@@ -86,13 +86,12 @@ namespace prirenix.Utilities
                     if (this.LoggerActivated) // another thread could already be done, don't allow them to rerun this
                     {
                         // remove all targets from all logger objects
-                        foreach (LoggingRule loggingRule in LogManager.Configuration.LoggingRules)
+                        foreach (LoggingRule loggingRule in SimpleLogger.Instance.Configuration.LoggingRules)
                         {
                             loggingRule.Targets.Remove(this._controlTarget);
                         }
                     }
-                    // re-configure to remove this item (workaround for https://nlog.codeplex.com/workitem/6031)
-                    LogManager.Configuration.Reload();
+                    LogManager.ReconfigExistingLoggers();
                     this.LoggerActivated = false;
                 }
             }

@@ -121,14 +121,19 @@ namespace prirenix.Tests.Utilities
         {
             using (var form = new Form { Name = "logForm" })
             {
+                var group = new GroupBox { Name = "logGroup" };
                 var box = new TextBox { Name = "logBox", Multiline = true };
-                form.Controls.Add(box);
+                group.Controls.Add(box);
+                form.Controls.Add(group);
                 form.Show();
                 var target = SimpleLogger.Instance.ActivateSimpleLogBox(box);
                 SimpleLogger.Instance.Info("to the box");
                 Application.DoEvents();
                 target.DeactivateLogger();
+                SimpleLogger.Instance.Info("after deactivation");
+                Application.DoEvents();
                 Assert.Contains("to the box", box.Text);
+                Assert.DoesNotContain("after deactivation", box.Text);
             }
         }
     }

@@ -192,6 +192,8 @@ namespace prirenix.Options
                 IFileLogger logInstance = new SimpleFileLogger();
                 if (!string.IsNullOrEmpty(Program.AppAuthor))
                     logInstance.TopLevelLogFolderName = Program.AppAuthor;
+                if (!string.IsNullOrEmpty(LogFilename))
+                    logInstance.FileName = LogFilename;
                 logInstance.RotateLog = RotateLog;
                 logInstance.DeleteOldLogs = DeleteOldLogs;
                 logInstance.RotateLogDays = RotateLogDays;

@@ -6,6 +6,7 @@ namespace prirenix.Utilities
     public interface IFileLogger : ISimpleLogTarget
     {
         string TopLevelLogFolderName { get; set; }
+        string FileName { get; set; }
         bool RotateLog { get; set; }
         bool DeleteOldLogs { get; set; }
         uint RotateLogDays { get; set; }

@@ -74,6 +74,13 @@ namespace prirenix.Tests.Options
             Assert.Equal(expected, fileLogger.LogDirectory.FullName);
             Assert.Contains("options file logger entry", TestSupport.ReadShared(fileLogger.LogFile));
 
+            string chosen = Path.Combine(TestSupport.NewTempDirectory().FullName, "chosen.txt");
+            var named = new LoggerOptions { SaveLog = true, LogFilename = chosen };
+            named.SetupFileLogger();
+            SimpleLogger.Instance.Info("named file entry");
+            named.LogFileInstance.DeactivateLogger();
+            Assert.Contains("named file entry", TestSupport.ReadShared(new FileInfo(chosen)));
+
             var off = new LoggerOptions { SaveLog = false };
             off.SetupFileLogger();
             Assert.Null(off.LogFileInstance);

@@ -27,6 +27,8 @@ namespace prirenix.Options.Controls
             get { return _options; }
             set
             {
+                if (_options != null)
+                    _options.PropertyChanged -= Options_PropertyChanged;
                 _options = value;
                 ShowLoggerOptions();
             }
@@ -162,6 +164,7 @@ namespace prirenix.Options.Controls
                     labelDeleteOldLogs.Enabled = false;
                 }
 
+                Options.PropertyChanged -= Options_PropertyChanged;
                 Options.PropertyChanged += Options_PropertyChanged;
                 Enabled = true;
             }

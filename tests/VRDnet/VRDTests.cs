@@ -138,6 +138,8 @@ namespace prirenix.Tests.VRDnet
             Assert.EndsWith("auto-h264.mp4", VRD.SaveWithVRD(h264, Path.Combine(_folder.FullName, "auto-h264.ts"), auto).FullName);
             VRD.AutoProfileH264Type = VRD.AutoProfileH264Types.MKV;
             Assert.Equal("H.264 Matroska MKV", VRD.FindAutoProfile(h264).Name);
+            var renamed = new VRD.Profile { Name = "Renamed Profile", Index = 4 };
+            Assert.Throws<InvalidOperationException>(() => VRD.SaveWithVRD(new FileInfo(mpeg2), Path.Combine(_folder.FullName, "renamed.mp4"), renamed));
 
             VRD.Profile mp4 = VRD.FindProfile("H.264 MP4");
             Assert.Equal("out.mp4", VRD.ValidateOutputFilename(Path.Combine(_folder.FullName, "out.ts"), mp4).Name);

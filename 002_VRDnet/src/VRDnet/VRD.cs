@@ -272,8 +272,7 @@ namespace VRDnet
                     VideoReDo.VideoReDo vrdClass =
                         (VideoReDo.VideoReDo)ComObjects.CreateInstance(new Guid("890F1ED4-6E97-4FD7-98C6-1C2D0C4D6D25"));
                     vrd = vrdClass;
-                    // The timer is stopped only on success. On an exception it is left to fire
-                    // once.
+                    // The timer is stopped on success; the finally block closes it either way.
                     connectionTimeout.Enabled = false; //disable the timer
                     return vrd;
                 }
@@ -302,10 +301,10 @@ namespace VRDnet
             }
             finally
             {
-                if (vrd != null) 
+                if (connectionTimeout != null) 
                 {
-                    vrd.Close();
-                    vrd = null;
+                    connectionTimeout.Close();
+                    connectionTimeout = null;
                 }
             }
         }
@@ -1268,6 +1267,13 @@ namespace VRDnet
                 // Swapped before validation, because the Auto Profile's "Auto" extension cannot
                 // name a real output file.
                 profile = FindAutoProfile(sourceFile.FullName);
+                if (profile == null)
+                {
+                    StringBuilder error = new StringBuilder();
+                    error.AppendLine("ERROR: Unable to Save File for source file: " + sourceFile.FullName);
+                    error.AppendLine("  Unable to locate a valid Auto Profile to use for source file.");
+                    throw new ArgumentException(error.ToString(), "sourceFile");
+                }
             }
 
             FileInfo destinationFile = ValidateOutputFilename(outputFilename, profile, overwite, enforceFileExtension);
@@ -1288,7 +1294,12 @@ namespace VRDnet
             // reused as is.
             if (OpenFileIfNotOpen(sourceFile, false))
             {
-                Instance.FileSaveProfile(destinationFile.FullName, profile.Name);
+                string finalName = Instance.FileSaveProfile(destinationFile.FullName, profile.Name);
+                // An empty returned name is taken as a failed save.
+                if (String.IsNullOrEmpty(finalName))
+                {
+                    throw new InvalidOperationException("Save Failed.");
+                }
                 return destinationFile;
             }
             else

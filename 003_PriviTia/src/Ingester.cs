@@ -179,7 +179,8 @@ namespace PriviTia
                 else
                 {
                     this.newIMJPlaylist = null;
-                    Sources[0].NewFilename = null;
+                    if (this.Sources.Count > 0)
+                        Sources[0].NewFilename = null;
                 }
             }
         }
@@ -416,11 +417,12 @@ namespace PriviTia
         }
 
         /// <summary>
-        /// backgroundWorker exists only after IngestAsync has been called.
+        /// backgroundWorker exists only after IngestAsync has been called; before that there is
+        /// nothing to cancel.
         /// </summary>
         public void CancelIngestAsync()
         {
-            if (this.backgroundWorker.WorkerSupportsCancellation) 
+            if (this.backgroundWorker != null && this.backgroundWorker.WorkerSupportsCancellation) 
             {
                 this.backgroundWorker.CancelAsync();
             }
@@ -478,14 +480,16 @@ namespace PriviTia
         }
 
         /// <summary>
-        /// A cancelled run counts as Failed, even if some items completed.
+        /// A cancelled run, or one stopped by an exception, counts as Failed, even if some items
+        /// completed.
         /// </summary>
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // First, handle the case where an exception was thrown.
+            // First, handle the case where an exception was thrown. Subscribers find it in
+            // e.Error.
             if (e.Error != null)
             {
-                throw new InvalidOperationException("There was an unhandled exception in a background thread: " + e.Error.Message, e.Error);
+                Status = Statuses.Failed;
             }
             else if (e.Cancelled)
             {

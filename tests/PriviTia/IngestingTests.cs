@@ -248,6 +248,7 @@ namespace prirenix.Tests.PriviTia
             Assert.Equal("5", File(n1).Get("Rating", false));
             Assert.Equal("4", File(n2).Get("Rating", false));
             Assert.Throws<ArgumentException>(() => new Ingester { Mode = IngestFile.IngestModes.Standard, SourceType = Ingester.SourceTypes.Playlist, SourceString = "Sources", NewString = "Short" });
+            Assert.Empty(new Ingester { Mode = IngestFile.IngestModes.ChangeExtension, SourceType = Ingester.SourceTypes.Playlist, NewString = "News" }.Sources);
 
             _library.AddFile("h1.mkv");
             _library.AddFile("h2.mkv");
@@ -275,6 +276,15 @@ namespace prirenix.Tests.PriviTia
             Assert.True(done.Wait(30000));
             Assert.Equal(Ingester.Statuses.Completed, ingester.Status);
             Assert.Equal(new[] { 1 }, progress);
+
+            var noNewFile = new Ingester { Mode = IngestFile.IngestModes.ChangeExtension, IngestType = IngestFile.IngestTypes.Replace, SourceType = Ingester.SourceTypes.Single, SourceString = sources[1], NewExtension = "avi" };
+            Exception error = null;
+            var failed = new ManualResetEventSlim();
+            noNewFile.RunWorkerCompleted += (sender, e) => { error = e.Error; failed.Set(); };
+            noNewFile.IngestAsync();
+            Assert.True(failed.Wait(30000));
+            Assert.IsType<ArgumentException>(error);
+            Assert.Equal(Ingester.Statuses.Failed, noNewFile.Status);
 
             var replacing = new Ingester { Mode = IngestFile.IngestModes.ChangeExtension, IngestType = IngestFile.IngestTypes.Replace, SourceType = Ingester.SourceTypes.Playlist, SourceString = "Async" };
             foreach (string source in sources)

@@ -104,6 +104,11 @@ namespace prirenix.Tests.PriviTia
             Assert.Contains(_library.Load().Elements("Command"), c => (string)c.Attribute("id") == "20007" && (string)c.Attribute("parameter") == "2");
             Assert.False(MCCore.IsMCInstanceAvailable());
             Assert.True(MCCore.WaitForMCToExit());
+
+            MCCore.QuitMCWhenDone = true;
+            MCCore.LoadLibrary("Main Library");
+            MCCore.QuitMCWhenDone = false;
+            Assert.Equal(2, _library.Load().Elements("Command").Count(c => (string)c.Attribute("id") == "20007"));
             Assert.Throws<ArgumentException>(() => MCCore.RunMCCommandLine("Library", "x"));
         }
 

@@ -601,7 +601,7 @@ namespace PriviTia.COM
                             // But, really all I have to do is touch MCLauncher and it loads the version and resolves the name.
                             var unused = MCLauncher;
 
-                            // The MC instance is shut down by the object destructor rather than a domain unload handler.
+                            // An MC instance launched here is shut down when the process exits (see GetMC).
                         }
                     }
                 return _instance;
@@ -819,7 +819,7 @@ namespace PriviTia.COM
                     ) {
                     throw new InvalidOperationException("MC isn't registered properly in COM.  Reinstall the current version of Media Center.", ex);
                 }
-                else if (ex.HResult == unchecked((int)0x800401DB)  // No Running Object
+                else if (ex.HResult == unchecked((int)0x800401E3)  // No Running Object
                     ) {
                     Logger.Instance.AddLogMessage("No running instance of MC found.  Launching...");
                     Timer connectionTimeOutTimer = new Timer();
@@ -842,6 +842,7 @@ namespace PriviTia.COM
                             connectionTimeOutTimer.Enabled = false;
                             Logger.Instance.AddLogMessage("Success.");
                             QuitMCWhenDone = true;  // Setting this so it shuts down when the PriviTia instance closes.
+                            AppDomain.CurrentDomain.ProcessExit += (sender, e) => QuitMC();
                             return mc;
                         }
                         else {
@@ -959,8 +960,10 @@ namespace PriviTia.COM
             if (_instance != null)
                 _instance = null;
 
-            if (QuitMCWhenDone) 
+            if (QuitMCWhenDone) {
+                QuitMC();
                 WaitForMCToExit();
+            }
 
             Logger.Instance.AddLogMessage("Loading new Library: " + newLibraryName);
             RunMCCommandLine(CLI_Options.Library, "\"" + newLibraryName + "\"");
@@ -1326,8 +1329,11 @@ namespace PriviTia.COM
                     Logger.Instance.AddLogMessage(MCLauncher + " has stopped responding and will be killed manually.  Please check your Media Center installation for trouble.");
                     proc.Kill();
                 }
-                // ExitCode is read right after CloseMainWindow or Kill without waiting. It can
-                // throw if the process has not exited yet by then.
+                // ExitCode is read once the process has exited; one that does not close within
+                // ConnectionTimeout is killed.
+                if (!proc.WaitForExit((int)ConnectionTimeout))
+                    proc.Kill();
+                proc.WaitForExit();
                 return proc.ExitCode;
             }
 

@@ -82,11 +82,9 @@ namespace PriviTia.COM
                         OnPlaylistCollectionChanged(ppcc);
                         break;
                     case "MCC: NOTIFY_SKIN_CHANGED":
-                        // This command also leaves OptionalParameter null. Its MCCommand keeps the
-                        // "MCC: " prefix, while the other commands store the bare name. Handlers
-                        // comparing MCCommand must match the exact text set here.
+                        // This command also leaves OptionalParameter null.
                         MCCEventArgs sc = new MCCEventArgs();
-                        sc.MCCommand = "MCC: NOTIFY_SKIN_CHANGED";
+                        sc.MCCommand = "NOTIFY_SKIN_CHANGED";
                         OnSkinChanged(sc);
                         break;
                     case "MCC: NOTIFY_EQ_CHANGED":

@@ -146,6 +146,15 @@ namespace PriviTia
             AddCheckBox("OverrideTypeMatching", "Override media type matching");
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _ingester != null)
+            {
+                _ingester.PropertyChanged -= ingester_PropertyChanged;
+            }
+            base.Dispose(disposing);
+        }
+
         private void ingester_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             Action show;

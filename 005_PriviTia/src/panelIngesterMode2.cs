@@ -38,6 +38,8 @@ namespace PriviTia
                 // A null assignment is ignored and the current Ingester is kept.
                 if (value != null)
                 {
+                    if (_ingester != null)
+                        _ingester.PropertyChanged -= ingester_PropertyChanged;
                     _ingester = value;
                     if (_ingester != null)
                     {

@@ -17,6 +17,10 @@ namespace PriviTia
             {
                 components.Dispose();
             }
+            if (disposing && (_ingester != null))
+            {
+                _ingester.PropertyChanged -= ingester_PropertyChanged;
+            }
             base.Dispose(disposing);
         }
 

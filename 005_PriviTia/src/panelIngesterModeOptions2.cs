@@ -38,6 +38,8 @@ namespace PriviTia
             {
                 if (value != null)
                 {
+                    if (_ingester != null)
+                        _ingester.PropertyChanged -= ingester_PropertyChanged;
                     _ingester = value;
                     // Every child in Controls must implement IIngesterModePanel, or this cast
                     // throws InvalidCastException. Each of the four sub-panels gets the same
@@ -99,6 +101,7 @@ namespace PriviTia
             this.Ingester.PropertyChanged += ingester_PropertyChanged;
             // Enabled changes announced through this panel's PropertyChanged are pushed down to
             // the sub-panels.
+            this.PropertyChanged -= panelIngesterModeOptions_PropertyChanged;
             this.PropertyChanged += panelIngesterModeOptions_PropertyChanged;
 
             // The designer leaves all four sub-panels disabled. This call shows and enables only

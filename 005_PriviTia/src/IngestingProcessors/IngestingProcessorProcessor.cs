@@ -55,7 +55,9 @@ namespace PriviTia.IngestingProcessors
             set
             {
                 // PropertyChanged for "Source" is raised before the new source is hooked up and
-                // readiness is rechecked.
+                // readiness is rechecked. The previous source is unhooked first.
+                if (_source != null)
+                    ((INotifyPropertyChanged)_source).PropertyChanged -= new PropertyChangedEventHandler(Source_PropertyChanged);
                 this.SetProperty(ref _source, value);
                 if (value != null)
                     ((INotifyPropertyChanged)Source).PropertyChanged += new PropertyChangedEventHandler(Source_PropertyChanged);

@@ -17,6 +17,10 @@ namespace prirenix.Options.Controls
             {
                 components.Dispose();
             }
+            if (disposing && (_options != null))
+            {
+                _options.PropertyChanged -= Options_PropertyChanged;
+            }
             base.Dispose(disposing);
         }
 

@@ -301,11 +301,7 @@ namespace VRDnet
             }
             finally
             {
-                if (connectionTimeout != null) 
-                {
-                    connectionTimeout.Close();
-                    connectionTimeout = null;
-                }
+                connectionTimeout.Close();
             }
         }
         

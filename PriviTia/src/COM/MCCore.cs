@@ -599,7 +599,7 @@ namespace PriviTia.COM
                             // can NOT get the version of MC to prepare the name on the fly....
                             // I used to have to do a bunch of this crap because I was dealing with legacy COM.
                             // But, really all I have to do is touch MCLauncher and it loads the version and resolves the name.
-                            var unused = MCLauncher;
+                            _ = MCLauncher;
 
                             // An MC instance launched here is shut down when the process exits (see GetMC).
                         }
@@ -660,7 +660,7 @@ namespace PriviTia.COM
                     _majorVersion = Instance.GetVersion().Major;
                     // Lets prep the MCLauncher executable - how we would call command-line options.
                     if (_mcLauncher == null)
-                        unused = MCLauncher;  // This is the quickest version, to let the getter of the property handle initializing it on the fly.
+                        _ = MCLauncher;  // This is the quickest version, to let the getter of the property handle initializing it on the fly.
                     return _majorVersion;
                 }
                 return _majorVersion;
@@ -704,16 +704,16 @@ namespace PriviTia.COM
         /// The value is in milliseconds: 60 * 1000 gives 60 seconds. It also serves as the sleep in
         /// LoadLibrary and the wait for each command-line process.
         /// </summary>
-        private static double _connectionTimeout = (double)(60 * 1000);  // This is used with ms time intervals, so this is 60 seconds.  Cuz C# is stupid.
+        private static double _connectionTimeout = 60 * 1000;  // This is used with ms time intervals, so this is 60 seconds.  Cuz C# is stupid.
         public static double ConnectionTimeout {
             get { return _connectionTimeout; }
             set {
                 // The setter rejects values under 100 ms. WaitForMCToStart divides by 1000 and
                 // truncates, so anything below 1000 ms gives it a zero-second wait.
-                if (value >= (float)100)  // No timer less than 100ms!
+                if (value >= 100)  // No timer less than 100ms!
                     _connectionTimeout = value;
                 else
-                    throw new ArgumentOutOfRangeException("ConnectionTimeout", "The ConnectionTimeout must be at least 100 milliseconds."); ;
+                    throw new ArgumentOutOfRangeException("ConnectionTimeout", "The ConnectionTimeout must be at least 100 milliseconds.");
             }
         }
 
@@ -730,7 +730,6 @@ namespace PriviTia.COM
         private static int _buildVersion = -1;
         private static string _mcLauncher = null;
         private static bool _quitMCWhenDone = false;
-        private static string unused;
 
         #endregion Private Properties
 
@@ -751,8 +750,7 @@ namespace PriviTia.COM
             }
             void loadingWorker_DoWork(object sender, DoWorkEventArgs e) {
                 // This COM call still blocks the worker thread. Only the caller's thread is freed.
-                string result = MCCore.Instance.GetVersion().Version;
-                e.Result = result;
+                e.Result = MCCore.Instance.GetVersion().Version;
             }
             void loadingWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
                 if (e.Error != null) {
@@ -795,7 +793,7 @@ namespace PriviTia.COM
                 // call here keeps waiting regardless.
                 connectionTimeOutTimer.Elapsed += CancelConnectionEvent;
                 connectionTimeOutTimer.AutoReset = false;
-                connectionTimeOutTimer.Interval = (double)ConnectionTimeout;
+                connectionTimeOutTimer.Interval = ConnectionTimeout;
                 connectionTimeOutTimer.Enabled = true;
 
                 mc = (MCAutomation)ComObjects.GetActiveObject("MediaJukebox Application");
@@ -921,7 +919,7 @@ namespace PriviTia.COM
             }
             else {
                 // This just starts a new MC Instance.
-                var unused = Instance.GetVersion().Major;
+                _ = Instance.GetVersion().Major;
                 return true;
             }
         }
@@ -1003,7 +1001,7 @@ namespace PriviTia.COM
                     break;
                 }
 
-                Thread.Sleep((int)1000);  // wait 1 second then check again.  Max is 60 seconds unless changed.
+                Thread.Sleep(1000);  // wait 1 second then check again.  Max is 60 seconds unless changed.
                 timer++;
             }
             if (!isTimeout) {
@@ -1050,7 +1048,7 @@ namespace PriviTia.COM
                     break;
                 }
 
-                Thread.Sleep((int)1000);  // wait 1 second then check again.
+                Thread.Sleep(1000);  // wait 1 second then check again.
                 timer++;
             }
             if (!isTimeout) {
@@ -1177,7 +1175,7 @@ namespace PriviTia.COM
             zone.GetPlayback().Play();
 
             if (detachDisplay)
-                SendMCCore(MCCore.MC_COMMANDS.MCC_DETACH_DISPLAY, (int)1, zoneIndex);
+                SendMCCore(MCCore.MC_COMMANDS.MCC_DETACH_DISPLAY, 1, zoneIndex);
 
 
             return zone.GetCurPlaylist();
@@ -1307,7 +1305,7 @@ namespace PriviTia.COM
                 proc.StartInfo.CreateNoWindow = true;
                 proc.StartInfo.ErrorDialog = true;
                 if (!string.IsNullOrEmpty(commandOption))
-                    proc.StartInfo.Arguments = (commandOption);
+                    proc.StartInfo.Arguments = commandOption;
                 proc.Start();
                 // The launcher gets at most ConnectionTimeout to finish. If it is still running,
                 // it is asked to close when it responds and killed when it does not.
@@ -1371,7 +1369,7 @@ namespace PriviTia.COM
         #region Library Utilities
 
         public static void BackupLibrary() {
-            var unused = Instance;  // This should just get ref to the property that wraps the singleton instance. Right?
+            _ = Instance;  // This should just get ref to the property that wraps the singleton instance. Right?
             SendMCCore(MC_COMMANDS.MCC_BACKUP_LIBRARY);
         }
 
@@ -1787,8 +1785,7 @@ namespace PriviTia.COM
                     // Union removes duplicates, so a user entry that repeats a stock field is
                     // harmless. The combined array is rebuilt on every read, which means a change
                     // to CopyMetadataUserExceptFields takes effect on the next copy.
-                    string[] combinedArrays = CopyMetadataStockExceptFields.ToList().Union(CopyMetadataUserExceptFields.ToList()).ToArray();
-                    return combinedArrays;
+                    return CopyMetadataStockExceptFields.ToList().Union(CopyMetadataUserExceptFields.ToList()).ToArray();
                 }
                 else
                     return CopyMetadataStockExceptFields;
@@ -2251,8 +2248,7 @@ namespace PriviTia.COM
             // of itself.
             int mcKeyOfStackTop = Convert.ToInt32(file.Get("Stack Top", false));
             if (mcKeyOfStackTop > 0) {
-                IMJFileAutomation mcFile = Instance.GetFileByKey(mcKeyOfStackTop);
-                return mcFile;
+                return Instance.GetFileByKey(mcKeyOfStackTop);
             }
             else
                 return null; // We didn't recognize the stack result.

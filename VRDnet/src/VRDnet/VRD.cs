@@ -341,25 +341,25 @@ namespace VRDnet
 		{
 			if (!String.IsNullOrEmpty(versionString))
 			{
-				string[] t = versionString.Split('.');
-				if (!string.IsNullOrEmpty(t[0]))
+				string[] parts = versionString.Split('.');
+				if (!string.IsNullOrEmpty(parts[0]))
 				{
-					_majorVersion  = Convert.ToInt32(t[0].Trim());
+					_majorVersion  = Convert.ToInt32(parts[0].Trim());
 				}
-				if (!string.IsNullOrEmpty(t[1]))
+				if (!string.IsNullOrEmpty(parts[1]))
 				{
-					_minorVersion = Convert.ToInt32(t[1].Trim());
+					_minorVersion = Convert.ToInt32(parts[1].Trim());
 				}
-				if (!string.IsNullOrEmpty(t[2]))
+				if (!string.IsNullOrEmpty(parts[2]))
 				{
-					_releaseVersion = Convert.ToInt32(t[2].Trim());
+					_releaseVersion = Convert.ToInt32(parts[2].Trim());
 				}
 				// The build is only set when " - " sits past the first character. Without that
 				// separator, _buildVersion keeps its previous value.
-				int splitIndex = t[3].Trim().IndexOf(" - ");
+				int splitIndex = parts[3].Trim().IndexOf(" - ");
 				if (splitIndex > 0)
 				{
-					_buildVersion = Convert.ToInt32(t[3].Substring(0, splitIndex));
+					_buildVersion = Convert.ToInt32(parts[3].Substring(0, splitIndex));
 				}
 			}
 		}
@@ -533,8 +533,7 @@ namespace VRDnet
             {
                 // Reading VersionString forces the lazy connection, so any connection error
                 // surfaces in e.Error.
-                string _result = VRD.VersionString;
-                e.Result = _result;
+                e.Result = VRD.VersionString;
             }
 
             //local event handlers
@@ -630,13 +629,13 @@ namespace VRDnet
         /// limit, otherwise fails.</returns>
         public static bool WaitForVRDToExit() 
         {
-            bool _hasWaitTimedOut = false;
-            int _waitCount = 0;
+            bool hasWaitTimedOut = false;
+            int waitCount = 0;
             // Measured in whole seconds, truncated before doubling. 30000 ms gives 60 polls, and
             // 1500 ms gives (int)1.5 * 2 = 2.
-            int _maximumWait = (int)(VRD.ConnectionTimeout / 1000) * 2;
-            Logger.Instance.AddLogMessage("Waiting for VideoReDo to exit for " + _maximumWait + " seconds...");
-            while (!_hasWaitTimedOut)
+            int maximumWait = (int)(VRD.ConnectionTimeout / 1000) * 2;
+            Logger.Instance.AddLogMessage("Waiting for VideoReDo to exit for " + maximumWait + " seconds...");
+            while (!hasWaitTimedOut)
             {
                 if (!VRD.IsVRDRunning)
                 {
@@ -644,28 +643,28 @@ namespace VRDnet
                 }
                 else
                 {
-                    if (_waitCount >= _maximumWait)
+                    if (waitCount >= maximumWait)
                     {
-                        _hasWaitTimedOut = true;
+                        hasWaitTimedOut = true;
                         break;
                     }
                     else
                     {
-                        // Polls once a second. The real wait can slightly exceed _maximumWait
+                        // Polls once a second. The real wait can slightly exceed maximumWait
                         // seconds, because enumerating processes also takes time.
                         Thread.Sleep(1000);
-                        _waitCount += 1;
+                        waitCount += 1;
                     }
                 }
             }
-            if (!_hasWaitTimedOut)
+            if (!hasWaitTimedOut)
             {
                 Logger.Instance.AddLogMessage("VideoReDo Exited.");
                 return true;
             }
             else
             {
-                Logger.Instance.AddLogMessage("VideoReDo failed to exit within " + _maximumWait + " seconds.");
+                Logger.Instance.AddLogMessage("VideoReDo failed to exit within " + maximumWait + " seconds.");
                 return false;
             }
         }
@@ -870,8 +869,7 @@ namespace VRDnet
                 select el;
             // Only the first Encoding element is used. First throws if the program info has none,
             // and XElement.Parse throws on malformed XML.
-            string encoding = (string)encodingNodes.First(); 
-            return encoding;
+            return (string)encodingNodes.First();
         }
 
         public static bool IsValidVRDFile(string filename)
@@ -995,9 +993,7 @@ namespace VRDnet
                 error.AppendLine("  The Destination Profile\'s file extension could not be obtained.");
                 throw new ArgumentException(error.ToString(), "profile");
             }
-            FileInfo destination = null;
-            destination = ValidateDestinationFilename(outputFilename, profile.Extension, overwrite, enforceFileExtension);
-            return destination;
+            return ValidateDestinationFilename(outputFilename, profile.Extension, overwrite, enforceFileExtension);
         }
         
         public static FileInfo ValidateProjectFilename(string outputFilename)
@@ -1007,10 +1003,8 @@ namespace VRDnet
 
         public static FileInfo ValidateProjectFilename(string outputFilename, bool overwrite, bool enforceFileExtension)
         {
-            FileInfo destination = null;
             // Project files always get the "VPrj" extension.
-            destination = ValidateDestinationFilename(outputFilename, "VPrj", overwrite, enforceFileExtension);
-            return destination;
+            return ValidateDestinationFilename(outputFilename, "VPrj", overwrite, enforceFileExtension);
         }
 
         private static FileInfo ValidateDestinationFilename(string outputFilename, string extension, bool overwrite, bool enforceFileExtension)
@@ -1240,12 +1234,12 @@ namespace VRDnet
             return SaveWithVRD(sourceFile, outputFilename, profile, false, true);
         }
 
-        public static FileInfo SaveWithVRD(FileInfo sourceFile, string outputFilename, Profile profile, bool overwite)
+        public static FileInfo SaveWithVRD(FileInfo sourceFile, string outputFilename, Profile profile, bool overwrite)
         {
-            return SaveWithVRD(sourceFile, outputFilename, profile, overwite, true);
+            return SaveWithVRD(sourceFile, outputFilename, profile, overwrite, true);
         }
         
-        public static FileInfo SaveWithVRD(FileInfo sourceFile, string outputFilename, Profile profile, bool overwite, bool enforceFileExtension)
+        public static FileInfo SaveWithVRD(FileInfo sourceFile, string outputFilename, Profile profile, bool overwrite, bool enforceFileExtension)
         {
             sourceFile.Refresh(); //to be sure we have a current file status
             if (!sourceFile.Exists)
@@ -1272,7 +1266,7 @@ namespace VRDnet
                 }
             }
 
-            FileInfo destinationFile = ValidateOutputFilename(outputFilename, profile, overwite, enforceFileExtension);
+            FileInfo destinationFile = ValidateOutputFilename(outputFilename, profile, overwrite, enforceFileExtension);
 
             //Non-QSF Destination must have 2x space available as source file or more (just in case)
             ulong freeSpace;

@@ -107,10 +107,10 @@ namespace PriviTia
             XmlAttributeEventHandler(efSerializer_UnknownAttribute);
 
             IngesterExceptionFields output;
-            using (StreamReader writer = new StreamReader(file.FullName, Encoding.Unicode))
+            using (StreamReader reader = new StreamReader(file.FullName, Encoding.Unicode))
             {
                 output =
-                (IngesterExceptionFields)efSerializer.Deserialize(writer);
+                (IngesterExceptionFields)efSerializer.Deserialize(reader);
             }
             return output;
 

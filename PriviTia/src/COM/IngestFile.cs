@@ -73,8 +73,8 @@ namespace PriviTia.COM
 						// Switching to ChangeExtension derives the new filename only when
 						// NewExtension and OldFile are already set. Otherwise this returns null
 						// and NewFilename is left unchanged.
-						string se = GetExtensionModeNewFilename();
-						if (!string.IsNullOrEmpty(se)) { this.NewFilename = se; }
+						string extensionModeFilename = GetExtensionModeNewFilename();
+						if (!string.IsNullOrEmpty(extensionModeFilename)) { this.NewFilename = extensionModeFilename; }
 						break;
 
 					case IngestModes.UsingMCFields:
@@ -99,8 +99,7 @@ namespace PriviTia.COM
 			{
 				// StackSwap only supports Replace. Any other requested type is logged and
 				// overridden.
-				IngestModes im = IngestMode;
-				if (im == IngestModes.StackSwap)
+				if (IngestMode == IngestModes.StackSwap)
 				{
 					if (value != IngestTypes.Replace)
 					{
@@ -161,7 +160,6 @@ namespace PriviTia.COM
 					// The key and filename are read only when the entry has a filename. A missing
 					// entry is logged and still stored as OldFile.
 					_oldFileKey = _oldFile.GetKey();
-					_oldFileKey = _oldFile.GetKey();
 					_oldFilename = _oldFile.Filename;
 				}
 				else { Logger.Instance.AddLogMessage("Ingest File Item Warning: The OldFile does not exist in Media Center: " + OldFilename); }
@@ -199,14 +197,13 @@ namespace PriviTia.COM
 			get { return _newFile; }
 			set
 			{
-				IMJFileAutomation newFile = value;
 				// A candidate with an empty filename is rejected, and the previous NewFile, key
 				// and name are kept.
-				if (!string.IsNullOrEmpty(newFile.Filename))
+				if (!string.IsNullOrEmpty(value.Filename))
 				{
-					_newFile = newFile;
-					_newFileKey = newFile.GetKey();
-					_newFilename = newFile.Filename;
+					_newFile = value;
+					_newFileKey = value.GetKey();
+					_newFilename = value.Filename;
 				}
 				else { Logger.Instance.AddLogMessage("Ingest File Item Warning: The NewFile does not exist in Media Center: " + value); }
 			}
@@ -262,8 +259,8 @@ namespace PriviTia.COM
 
 				// Changing the extension re-derives NewFilename right away, but only in
 				// ChangeExtension mode with an OldFile set.
-				string s = GetExtensionModeNewFilename();
-				if (!string.IsNullOrEmpty(s)) { NewFilename = s; }
+				string extensionModeFilename = GetExtensionModeNewFilename();
+				if (!string.IsNullOrEmpty(extensionModeFilename)) { NewFilename = extensionModeFilename; }
 			}
 		}
 		#endregion
@@ -349,12 +346,12 @@ namespace PriviTia.COM
 				{
 					// The old path with its extension swapped, for example C:\a\song.mp3 with
 					// ".flac" gives C:\a\song.flac. That file must already exist on disk.
-					string _newFilename = System.IO.Path.ChangeExtension(OldFile.Filename, NewExtension);
-					if (System.IO.File.Exists(_newFilename)) { return _newFilename; }
+					string newFilename = System.IO.Path.ChangeExtension(OldFile.Filename, NewExtension);
+					if (System.IO.File.Exists(newFilename)) { return newFilename; }
 
-					Logger.Instance.AddLogMessage("Ingest File Item Error: The NewFilename does not exist on disk: " + _newFilename);
+					Logger.Instance.AddLogMessage("Ingest File Item Error: The NewFilename does not exist on disk: " + newFilename);
 					if (SuppressErrors) { return null; }
-					else { throw new System.ArgumentException("Ingest File Item Error: The NewFilename does not exist on disk: " + _newFilename); }
+					else { throw new System.ArgumentException("Ingest File Item Error: The NewFilename does not exist on disk: " + newFilename); }
 				}
 			}
 

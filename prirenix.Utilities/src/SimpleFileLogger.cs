@@ -252,7 +252,7 @@ namespace prirenix.Utilities
                 return 7;
             }
 
-            return (double)this.RotateLogDays;
+            return this.RotateLogDays;
         }
 
     }

@@ -45,7 +45,7 @@ namespace prirenix.Utilities
                 {
                     // Created lazily so targets added before any activation still land in one
                     // shared configuration.
-                    if ((object)_configuration == null)
+                    if (_configuration == null)
                     {
                         _configuration = new LoggingConfiguration();
                     }
@@ -155,10 +155,9 @@ namespace prirenix.Utilities
             while (ex.InnerException != null)
             {
                 _logger.Fatal("----------------------------------------");
-                var tempException = ex.InnerException;
-                ex = tempException;
+                ex = ex.InnerException;
                 _logger.Fatal("Inner Exception:");
-                _logger.Fatal(tempException);
+                _logger.Fatal(ex);
             }
             _logger.Fatal("----------------------------------------");
         }

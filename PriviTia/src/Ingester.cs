@@ -92,7 +92,7 @@ namespace PriviTia
         private bool _overrideTypeMatching;
         #endregion
 
-        #region IIngestSettings
+        #region IIngesterSettings
         /// <summary>
         /// Set this before SourceString and NewString, because their setters branch on it. Single
         /// always resets Sources to one empty item.
